@@ -56,6 +56,13 @@ public class PlayerHealthScript : MonoBehaviour {
 		CheckPlayersHealth();
 		CheckPlayerHit();
 		
+		if(Input.GetKeyDown(KeyCode.Escape) && !GlobalVars.isPaused)
+		{
+			Time.timeScale = 0;
+			GlobalVars.isPaused = true;
+			Instantiate(pauseGUI, textPosition, pauseRotation);
+		}
+		
 		// Exactly five points marks the player as detected; the check is for equality, so a score
 		// that jumps past 5 skips it.
 		if(GlobalVars.score == 5)
