@@ -213,6 +213,7 @@ public class EnemyTests : SceneTest
     {
         Play("at 0 1 6", "20");
         Assert.Equal(0, Script<BasicEnemyScript>("enemy").isMoving);
+        Assert.True(Script<Animation>("enemy").IsPlaying("stop_pose"));
         Assert.False(GlobalVars.playerDetected);
         Play("120");
         Assert.True(GlobalVars.playerDetected);
@@ -250,7 +251,9 @@ public class SpawnerTests : SceneTest
     public void ItSpawnsEveryThreeToEightSecondsThenSlower()
     {
         Assert.Equal(0, Count(Play("59"), "+enemy"));
-        Assert.True(Count(Play("106"), "+enemy") > 0);
+        var spawned = Count(Play("106"), "+enemy");
+        Assert.True(spawned > 0);
+        Assert.Equal(spawned, GlobalVars.enemiesCreated);
         GlobalVars.enemiesCreated = 51;
         Play("165");
         Assert.InRange(Script<BasicSpawnerScript>("spawner").creationTime, 6, 12);
@@ -310,7 +313,8 @@ public class LevelTwoAndSplatterTests : SceneTest
         Assert.True(GlobalVars.playerDetected);
         var woken = Script<lvl2trigger1Script>("lvl2trigger").enemies[0];
         woken.SetActive(false);
-        Assert.Contains("enemies=1", Play("at 0 1 -10", "at 0 1 -20"));
+        Play("at 0 1 -10", "at 0 1 -20");
+        Assert.False(woken.activeSelf);
     }
 
     [Fact]
