@@ -286,6 +286,7 @@ public class BulletTests : SceneTest
         var shown = Play("6");
         Assert.Contains("health=97", shown);
         Assert.Contains("-enemyBullet", shown);
+        Assert.Contains("+bloodScreen", shown);
     }
 
     [Fact]
