@@ -28,7 +28,6 @@ public static class Program
         UnityEngine.Random.seed = 1;
         Time.time = 0;
         Time.timeScale = 1;
-        Input.held.Clear();
         Input.before.Clear();
         last = null;
         Host.Load(0);

@@ -105,7 +105,7 @@ namespace UnityEngine
         // trigger, else OnCollisionEnter, to both objects.
         static void Contacts()
         {
-            var colliders = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList();
+            var colliders = Colliders().ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -129,6 +129,9 @@ namespace UnityEngine
                 }
             touching = now;
         }
+
+        // The colliders of the scene's active objects.
+        internal static IEnumerable<Collider> Colliders() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>());
 
         internal static void Call(Component component, string name, params object[] args)
         {

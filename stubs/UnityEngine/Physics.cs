@@ -66,7 +66,7 @@ namespace UnityEngine
             var unit = direction.normalized;
             var nearest = maxDistance;
             var found = false;
-            foreach (var collider in Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()))
+            foreach (var collider in Host.Colliders())
             {
                 var center = collider.transform.position;
                 var toCenter = center - origin;
