@@ -96,7 +96,7 @@ public class PlayerHealthScript : MonoBehaviour {
 			revolver.transform.position = cameraObject.transform.position - Vector3.up * 2;
 			revolver.transform.rotation = cameraObject.transform.rotation;
 		}
-		else if (Input.GetKeyDown("q"))
+		else if (Input.GetKeyDown("q") && ((ShootScript) currentGun.GetComponent(typeof(ShootScript))).reloading == false)
 		{
 			auxiliarGun = previousGun;
 			previousGun = currentGun;

@@ -205,7 +205,7 @@ public class ShootScript : MonoBehaviour {
 							{
 								if(hit.transform.tag == "Enemy")
 									hit.transform.SendMessage("ApplyDamage", weaponDamage, SendMessageOptions.DontRequireReceiver);
-								else if (hit.transform.tag != "DeathLimit")
+								else if (hit.transform.tag != "DeathLimit" && hit.transform.tag != "CollisionSphere")
 								{
 									if(hit.transform.tag == "Destructible")
 										hit.transform.SendMessage("DestroyYourself", weaponDamage, SendMessageOptions.DontRequireReceiver);
@@ -323,9 +323,8 @@ public class ShootScript : MonoBehaviour {
 					reloading = true;
 					
 					yield return new WaitForSeconds(reloadTime);
-					// Partial reload adds the published global reserve rather than this gun's own
-					// field, then empties the reserve.
-					currentAmmo += GlobalVars.magazineAmmo;
+					// Partial reload adds this gun's whole reserve, then empties it.
+					currentAmmo += magazineAmmo;
 					magazineAmmo = 0;
 					reloading = false;
 					Destroy(holdGUI);

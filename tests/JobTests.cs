@@ -67,7 +67,7 @@ public class ReloadTests : SceneTest
     {
         Assert.Contains("+reloadingSound +reloadGUI", Play("Fire1", "", "r"));
         var gun = Script<ShootScript>("m92fs");
-        Play("2");
+        Play("2", "q");
         Assert.Equal("m92fs", Script<PlayerHealthScript>("player").currentGun.name);
         Assert.Contains("-reloadGUI", Play("35"));
         Assert.Equal((12, 35, false), (gun.currentAmmo, gun.magazineAmmo, gun.reloading));
