@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Activates the listed enemies once, on the player's first entry; used blocks any repeat.
@@ -25,8 +24,7 @@ public class lvl2trigger1Script : MonoBehaviour
     {
         if (collider.gameObject.tag == "Player" && !used)
         {
-            int i;
-            for (i = 0; i < Extensions.get_length(enemies); i++)
+            for (int i = 0; i < enemies.Length; i++)
                 enemies[i].SetActive(true);
             // Sets detection for all enemies, so the woken ones chase at once.
             GlobalVars.playerDetected = true;
