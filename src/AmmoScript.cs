@@ -7,8 +7,6 @@ public class AmmoScript : MonoBehaviour
     public int weaponAmmo;
     public GameObject pickUpAmmo;
 
-    public AmmoScript() {}
-
     public virtual void Start()
     {
         // Integer Range excludes the upper bound, so this yields 1 to 5 rounds, rolled once per

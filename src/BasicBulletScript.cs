@@ -22,7 +22,6 @@ public class BasicBulletScript : MonoBehaviour
         counter -= Time.deltaTime;
         if (counter < 0)
             Destroy(gameObject);
-        return;
     }
 
     public virtual void CheckBulletDistance()

@@ -26,14 +26,13 @@ public class BasicEnemyBulletScript : MonoBehaviour
         counter -= Time.deltaTime;
         if (counter < 0)
             Destroy(gameObject);
-        return;
     }
 
     public virtual void CheckBulletDistance()
     {
         // If no Player-tagged object existed at Start, the distance check is skipped and only the
         // timer removes the bullet.
-        if ((bool)playerObject)
+        if (playerObject)
         {
             if (Vector3.Distance(transform.position, playerObject.transform.position) > destroyDistance)
                 Destroy(gameObject);
@@ -58,8 +57,7 @@ public class BasicEnemyBulletScript : MonoBehaviour
         {
             GlobalVars.playerHealth -= bulletDamage;
             ((PlayerHealthScript)collider.gameObject.GetComponent(typeof(PlayerHealthScript))).hit = true;
-            GameObject impact;
-            impact = (GameObject)Instantiate(impactSound, collider.transform.position, collider.transform.rotation);
+            GameObject impact = (GameObject)Instantiate(impactSound, collider.transform.position, collider.transform.rotation);
             // Parented to the player so the impact sound follows them.
             impact.transform.parent = collider.transform;
             Destroy(gameObject);

@@ -71,24 +71,20 @@ public class BasicEnemyScript : MonoBehaviour
 
     public virtual void Update()
     {
-        bool isPlayerDetected;
-        isPlayerDetected = true;
-        CharacterController characterController;
-        characterController = (CharacterController)GetComponent(typeof(CharacterController));
+        CharacterController characterController = (CharacterController)GetComponent(typeof(CharacterController));
         CheckHealth();
         PlaySounds();
         // Exact equality: detection is forced only when the score is exactly 5.
         if (GlobalVars.score == 5)
             GlobalVars.playerDetected = true;
-        if ((bool)playerObject)
+        if (playerObject)
         {
             // Close to an unaware enemy: it turns toward the player and stands for 1.5 seconds,
             // then walks and counts timeCounter down toward raising detection.
             if (!GlobalVars.playerDetected && Vector3.Distance(transform.position, playerObject.transform.position) < distanceToPlayer)
             {
                 animation.CrossFade("stop_pose");
-                Quaternion targetRotation;
-                targetRotation = Quaternion.LookRotation(playerObject.transform.position - transform.position);
+                Quaternion targetRotation = Quaternion.LookRotation(playerObject.transform.position - transform.position);
                 transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * damp);
                 counter += Time.deltaTime;
                 isMoving = 0;
@@ -102,7 +98,7 @@ public class BasicEnemyScript : MonoBehaviour
                         GlobalVars.playerDetected = true;
                 }
             }
-            else if (GlobalVars.playerDetected == isPlayerDetected && Vector3.Distance(transform.position, playerObject.transform.position) < distanceToPlayerDetected)
+            else if (GlobalVars.playerDetected && Vector3.Distance(transform.position, playerObject.transform.position) < distanceToPlayerDetected)
             {
                 LookAtPlayer();
                 isMoving = 3;
@@ -143,7 +139,6 @@ public class BasicEnemyScript : MonoBehaviour
         }
         if (GlobalVars.paneteDead)
             Destroy(gameObject);
-        return;
     }
 
     public virtual void ApplyDamage(int weaponDamage)
@@ -159,10 +154,9 @@ public class BasicEnemyScript : MonoBehaviour
 
     public virtual void LookAtPlayer()
     {
-        if ((bool)playerObject)
+        if (playerObject)
         {
-            Quaternion targetRotation;
-            targetRotation = Quaternion.LookRotation(playerObject.transform.position - transform.position);
+            Quaternion targetRotation = Quaternion.LookRotation(playerObject.transform.position - transform.position);
             transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * damp);
         }
     }
@@ -183,10 +177,9 @@ public class BasicEnemyScript : MonoBehaviour
         counter += Time.deltaTime;
         if (counter < 1)
             return;
-        float randomNumber;
         // Rolled at most once a second. A roll of 2 or more, half the range, idles; below 2
         // wanders at multiplier 2.
-        randomNumber = UnityEngine.Random.Range(0f, 4f);
+        float randomNumber = UnityEngine.Random.Range(0f, 4f);
         if (randomNumber >= 2)
         {
             counter = 0;
@@ -208,8 +201,7 @@ public class BasicEnemyScript : MonoBehaviour
         // every frame at rotateSpeed degrees per second.
         if (counter2 >= 5)
         {
-            float randomNumber2;
-            randomNumber2 = UnityEngine.Random.Range(0f, 6f);
+            float randomNumber2 = UnityEngine.Random.Range(0f, 6f);
             if (randomNumber2 >= 4)
             {
                 rotation = 0;
@@ -236,8 +228,7 @@ public class BasicEnemyScript : MonoBehaviour
             // Destroy takes effect at the end of the frame, so the rest of this Update still runs
             // once.
             Instantiate(enemyRagdoll, transform.position, transform.rotation);
-            Transform weapon;
-            weapon = (Transform)Instantiate(enemyWeapon, transform.position + transform.forward * 2, transform.rotation);
+            Transform weapon = (Transform)Instantiate(enemyWeapon, transform.position + transform.forward * 2, transform.rotation);
             weapon.rigidbody.AddForce(transform.forward * 80 + transform.right * 30);
             GlobalVars.score++;
             Destroy(gameObject);
@@ -250,29 +241,28 @@ public class BasicEnemyScript : MonoBehaviour
         spreadDirection = shootArea.forward;
         // Adds up to ±spread to each component of the unit forward vector. The ray direction need
         // not be normalized.
-        spreadDirection.x = spreadDirection.x + UnityEngine.Random.Range(-spread, +spread);
-        spreadDirection.y = spreadDirection.y + UnityEngine.Random.Range(-spread, +spread);
-        spreadDirection.z = spreadDirection.z + UnityEngine.Random.Range(-spread, +spread);
+        spreadDirection.x += UnityEngine.Random.Range(-spread, spread);
+        spreadDirection.y += UnityEngine.Random.Range(-spread, spread);
+        spreadDirection.z += UnityEngine.Random.Range(-spread, spread);
         if (Physics.Raycast(shootArea.position, spreadDirection, out hit, 100))
         {
             if (hit.transform.tag == "Player")
             {
                 GlobalVars.playerHealth -= 2;
                 ((PlayerHealthScript)hit.transform.gameObject.GetComponent(typeof(PlayerHealthScript))).hit = true;
-                GameObject impactEffect;
-                impactEffect = (GameObject)Instantiate(impactSound, hit.transform.position, hit.transform.rotation);
+                GameObject impactEffect = (GameObject)Instantiate(impactSound, hit.transform.position, hit.transform.rotation);
                 impactEffect.transform.parent = hit.transform;
             }
             else if (hit.transform.tag != "DeathLimit" && hit.transform.tag != "CollisionSphere")
             {
                 if (hit.transform.tag == "Destructible")
                     hit.transform.SendMessage("DestroyYourself", 2, SendMessageOptions.DontRequireReceiver);
-                else if ((bool)hit.rigidbody)
+                else if (hit.rigidbody)
                     hit.rigidbody.AddForce(spreadDirection * 500);
                 // Wood gets the wood decal. Anything else, including objects without
                 // MaterialScript, gets concrete. Decals sit 0.00005 along the normal so they don't
                 // z-fight with the surface.
-                if ((bool)((MaterialScript)hit.transform.GetComponent(typeof(MaterialScript))))
+                if (hit.transform.GetComponent(typeof(MaterialScript)))
                 {
                     if (((MaterialScript)hit.transform.GetComponent(typeof(MaterialScript))).material == "Wood")
                         bulletDecal = (GameObject)Instantiate(bulletWoodHit, hit.point + hit.normal * 0.00005f, Quaternion.LookRotation(hit.normal));
@@ -285,18 +275,16 @@ public class BasicEnemyScript : MonoBehaviour
                 bulletDecal.transform.parent = hit.transform;
             }
         }
-        GameObject muzzle;
-        muzzle = (GameObject)Instantiate(muzzleFlash, shootArea.position, shootArea.rotation);
-        GameObject shootNoise;
-        shootNoise = (GameObject)Instantiate(shootingSound, shootArea.position, shootArea.rotation);
+        GameObject muzzle = (GameObject)Instantiate(muzzleFlash, shootArea.position, shootArea.rotation);
+        GameObject shootNoise = (GameObject)Instantiate(shootingSound, shootArea.position, shootArea.rotation);
         numberOfShots++;
         // Burst limits are re-rolled on every shot, so a burst ends when the count reaches a fresh
         // roll. Integer max is exclusive: 3–8 while aiming, 1–4 while approaching.
         randomShots = UnityEngine.Random.Range(3, 9);
         randomShotsMoving = UnityEngine.Random.Range(1, 5);
-        if ((bool)muzzle)
+        if (muzzle)
             muzzle.transform.parent = shootArea;
-        if ((bool)shootNoise)
+        if (shootNoise)
             shootNoise.transform.parent = shootArea;
         // Aiming: 0.15 s between shots, then a 1–5 s pause. Approaching: 0.25 s between shots,
         // then a 1.5–6.5 s pause.

@@ -62,7 +62,6 @@ public class BasicSpawnerScript : MonoBehaviour
         }
         if (GlobalVars.paneteDead)
             Destroy(gameObject);
-        return;
     }
 
     public virtual void CheckHealth()

@@ -14,7 +14,7 @@ public class PlayerDeadScript : MonoBehaviour {
 		
 		// Spawned at viewport-style coordinates (0.5, 0.5) so the text prefab lands at screen
 		// centre.
-		GameObject holdUnderstand = (GameObject) Instantiate(deadText, textPosition, transform.rotation);
+		Instantiate(deadText, textPosition, transform.rotation);
 		
 		counter = 10;
 	}
