@@ -25,8 +25,8 @@ public class AmmoScript : MonoBehaviour
         {
             // Effect spawns before Destroy removes this object.
             UnityEngine.Object.Instantiate(pickUpAmmo, transform.position, transform.rotation);
-            GameObject gameObject = ((PlayerHealthScript) collider.gameObject.GetComponent(typeof(PlayerHealthScript))).currentGun;
-            ((ShootScript) gameObject.GetComponent(typeof(ShootScript))).magazineAmmo += weaponAmmo;
+            GameObject currentGun = ((PlayerHealthScript) collider.gameObject.GetComponent(typeof(PlayerHealthScript))).currentGun;
+            ((ShootScript) currentGun.GetComponent(typeof(ShootScript))).magazineAmmo += weaponAmmo;
             UnityEngine.Object.Destroy(this.gameObject);
         }
     }

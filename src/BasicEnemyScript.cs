@@ -35,9 +35,9 @@ public class BasicEnemyScript : MonoBehaviour
     /// the other.
     /// </summary>
     private float counter;
-    private float counter2;
+    private float directionCounter;
     private GameObject playerObject;
-    private int rotation = 1;
+    private int turnDirection = 1;
     [HideInInspector]
     public float soundCounter;
     /// <summary>
@@ -145,11 +145,9 @@ public class BasicEnemyScript : MonoBehaviour
     {
         enemyHealth -= weaponDamage;
         Instantiate(blood, transform.position, transform.rotation);
-        // This local hides the inherited gameObject. It holds the spawned hit sound, which is
-        // parented so it follows the enemy.
-        GameObject gameObject;
-        gameObject = (GameObject)Instantiate(hitSound, transform.position, transform.rotation);
-        gameObject.transform.parent = transform;
+        // The hit sound is parented so it follows the enemy.
+        GameObject hitSoundObject = (GameObject)Instantiate(hitSound, transform.position, transform.rotation);
+        hitSoundObject.transform.parent = transform;
     }
 
     public virtual void LookAtPlayer()
@@ -167,9 +165,8 @@ public class BasicEnemyScript : MonoBehaviour
         if (soundCounter > 0)
             return;
         soundCounter = UnityEngine.Random.Range(3f, 10f);
-        GameObject gameObject;
-        gameObject = (GameObject)Instantiate(playSounds, transform.position, transform.rotation);
-        gameObject.transform.parent = transform;
+        GameObject soundObject = (GameObject)Instantiate(playSounds, transform.position, transform.rotation);
+        soundObject.transform.parent = transform;
     }
 
     public virtual void SetRandomMovement()
@@ -196,29 +193,29 @@ public class BasicEnemyScript : MonoBehaviour
 
     public virtual void SetRandomDirection()
     {
-        counter2 += Time.deltaTime;
+        directionCounter += Time.deltaTime;
         // Every 5 seconds it picks straight, left or right, a third each. The turn then applies
         // every frame at rotateSpeed degrees per second.
-        if (counter2 >= 5)
+        if (directionCounter >= 5)
         {
-            float randomNumber2 = UnityEngine.Random.Range(0f, 6f);
-            if (randomNumber2 >= 4)
+            float randomNumber = UnityEngine.Random.Range(0f, 6f);
+            if (randomNumber >= 4)
             {
-                rotation = 0;
-                counter2 = 0;
+                turnDirection = 0;
+                directionCounter = 0;
             }
-            else if (randomNumber2 < 2)
+            else if (randomNumber < 2)
             {
-                rotation = -1;
-                counter2 = 0;
+                turnDirection = -1;
+                directionCounter = 0;
             }
             else
             {
-                rotation = 1;
-                counter2 = 0;
+                turnDirection = 1;
+                directionCounter = 0;
             }
         }
-        transform.Rotate(0, rotation * rotateSpeed * Time.deltaTime, 0);
+        transform.Rotate(0, turnDirection * rotateSpeed * Time.deltaTime, 0);
     }
 
     public virtual void CheckHealth()

@@ -16,17 +16,16 @@ public class splatterCore : MonoBehaviour {
    	Vector3 myRay = transform.TransformDirection(Random.onUnitSphere*5);
    	if (Physics.Raycast(transform.position, myRay, out hit, 10))
    	{
-   		GameObject boop =(GameObject) Instantiate(drip, hit.point+hit.normal*0.1f, Quaternion.FromToRotation(Vector3.up, hit.normal));
+   		GameObject newDrip =(GameObject) Instantiate(drip, hit.point+hit.normal*0.1f, Quaternion.FromToRotation(Vector3.up, hit.normal));
    		// One random factor scales X and Z together so drips stay round, then a random spin about
    		// the normal varies them; each lasts five seconds.
-   		float rS = Random.value;
-   		Vector3 scale = boop.transform.localScale;
-   		scale.x = scale.x*rS;
-   		scale.z = scale.z*rS;
-   		boop.transform.localScale = scale;
-   		int holder = Random.Range(0,359);
-   		boop.transform.RotateAround(hit.point,hit.normal,holder);
-   		Destroy(boop, 5f);
+   		float randomScale = Random.value;
+   		Vector3 scale = newDrip.transform.localScale;
+   		scale.x = scale.x*randomScale;
+   		scale.z = scale.z*randomScale;
+   		newDrip.transform.localScale = scale;
+   		newDrip.transform.RotateAround(hit.point,hit.normal,Random.Range(0,359));
+   		Destroy(newDrip, 5f);
    	}
    }
  }
