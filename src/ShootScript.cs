@@ -159,7 +159,7 @@ public class ShootScript : MonoBehaviour {
 									else if (hit.rigidbody)
 										hit.rigidbody.AddForce(spreadDirection*500);
 									
-									if(hit.transform.GetComponent(typeof(MaterialScript)) as MaterialScript)
+									if(hit.transform.GetComponent(typeof(MaterialScript)))
 									{
 										if(((MaterialScript) hit.transform.GetComponent(typeof(MaterialScript))).material == "Wood")
 											bulletDecal=(GameObject) Instantiate(bulletWoodHit, hit.point + hit.normal * 0.00005f, Quaternion.LookRotation(hit.normal));
@@ -212,7 +212,7 @@ public class ShootScript : MonoBehaviour {
 									else if (hit.rigidbody)
 										hit.rigidbody.AddForce(spreadDirection*500);
 									
-									if(hit.transform.GetComponent(typeof(MaterialScript)) as MaterialScript)
+									if(hit.transform.GetComponent(typeof(MaterialScript)))
 									{
 										if(((MaterialScript) hit.transform.GetComponent(typeof(MaterialScript))).material == "Wood")
 											bulletDecal=(GameObject) Instantiate(bulletWoodHit, hit.point + hit.normal * 0.00005f, Quaternion.LookRotation(hit.normal));
